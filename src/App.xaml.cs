@@ -54,7 +54,7 @@ namespace Rankings
 
             // Resolved before the settings load and before anything uses WorkPath.
             WorkPath = AssemblyData.GetFilePath(Assembly.GetExecutingAssembly(), "");
-            Properties.Settings.Default.LoadSetting();
+            Rankings.Properties.Settings.Default.LoadSetting();
 
             string cultureCode = string.Empty;
             bool bAuto = false;
@@ -87,7 +87,7 @@ namespace Rankings
                 return;
             }
 
-            Properties.Resources.Culture = Lang.SetCultureInfo(cultureCode);
+            Rankings.Properties.Resources.Culture = Lang.SetCultureInfo(cultureCode);
             ColorTheme.DllHook(false, true);
             JumpAPI.CreateJumpList(AppID);
 ////////////////////////////////////// 画像一覧 作成
@@ -128,7 +128,7 @@ namespace Rankings
         #region 当アプリケーション情報
         public static void AboutDlg(IntPtr hwnd)
         {
-            VerInfo.Title = Properties.Resources.TITLE + " Version " + VerInfo.VersionStr;
+            VerInfo.Title = Rankings.Properties.Resources.TITLE + " Version " + VerInfo.VersionStr;
             VerInfo.VectorUrl = "https://downloads.example/soft/rankings.html";
             VerInfo.Copyright = "Copyright 2009-2025.";
             VerInfo.IconImage = new BitmapImage(new System.Uri("pack://application:,,,/Resources/Rankings.ico"));

@@ -55,6 +55,13 @@ namespace Rankings
         const uint RANKING_DOCUMENT_KEY_V1 = 20090503;
         #endregion
 
+        #region RANK
+        /// <summary>
+        /// 順位の変化: the values of Mark. NONE to NEW line up with IMAGE_, and BOUND counts them.
+        /// </summary>
+        public enum RANK { NONE, UP, DOWN, NEW, BOUND }
+        #endregion
+
         #region member
         public ObservableCollection<RankItem> RankList { get; set; }
         public string FileName { get; private set; }

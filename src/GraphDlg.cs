@@ -103,6 +103,8 @@ namespace Rankings
 			}
 			// メニューの表示先を指定
 			SystemMenu.PlacementTarget = this;
+			SystemMenu.Placement = PlacementMode.Custom;
+			SystemMenu.CustomPopupPlacementCallback = placePopup;
 			// 状態によりメニュー制御
 			var maxiumize = WindowState.Maximized == WindowState;
 			(SystemMenu.Items[0] as MenuItem).IsEnabled = maxiumize;

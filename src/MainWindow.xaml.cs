@@ -362,6 +362,8 @@ namespace Rankings
                 return;
             }
             SystemMenu.PlacementTarget = this;
+            SystemMenu.Placement = PlacementMode.Custom;
+            SystemMenu.CustomPopupPlacementCallback = placePopup;
             // Index 4 is always enabled. Index 5 is rebuilt from the MRU list every time the menu
             // opens, and it is disabled when that list is empty.
             var subMenu = SystemMenu.Items[4] as MenuItem;
