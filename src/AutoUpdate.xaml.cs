@@ -117,10 +117,11 @@ namespace Rankings
                 if (item.DTM.Date == DateTime.Today)
                     continue;
                 // The previous result is passed back in to be reused, so each item is updated from
-                // the latest fetch.
+                // the latest fetch. A failed fetch leaves the item as it was.
                 rank = await vRank.Analyze(item.URL, rank, VectorRank.RankType.WIN);
 
-                _Document.UpdateItem(item, rank);
+                if (rank.Result)
+                    _Document.UpdateItem(item, rank);
             }
 
             // Save also moves FileName to the new dated file, and that path is what settings keep
@@ -144,11 +145,10 @@ namespace Rankings
                 // thread blocks until it finishes.
                 Task.Run(async () => { e.Result = await Update(); }).Wait();
             }
-            catch
+            catch (Exception ex)
             {
-                // An exception gives a null result, which Report treats like success and shows no
-                // message.
-                e.Result = null;
+                // An exception is reported with its message, so the run is not shown as a success.
+                e.Result = ex.GetBaseException().Message;
             }
         }
         void worker_RunWorkeCompleted(object? sender, RunWorkerCompletedEventArgs e)

@@ -271,7 +271,7 @@ namespace Rankings
 
             // Only a leading "http:" is upgraded to https.
             if (item.URL.IndexOf("http:") == 0)
-                item.URL = item.URL.Replace("http:", "https:");
+                item.URL = "https:" + item.URL.Substring("http:".Length);
         }
         #endregion
     }

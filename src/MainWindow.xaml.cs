@@ -74,6 +74,17 @@ namespace Rankings
 
             Closing += (s, e) =>
             {
+                // Every way of closing (menu, Escape, the close button, Alt+F4) asks here before
+                // unsaved changes are discarded.
+                if (_Document.Modify)
+                {
+                    var ret = MsgBox.Show(this, Properties.Resources.MSG_CLOSE_WITHOUT_SAVE,
+                                            Properties.Resources.TITLE, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
+                    if(MessageBoxResult.No == ret) {
+                        e.Cancel = true;
+                        return;
+                    }
+                }
                 // A rank update may still be running on a worker thread. Cancel asks it to stop at
                 // the top of its next item, and the short sleep gives it a moment to see the token
                 // before settings are written. An Analyze call already in flight is not waited
@@ -333,16 +344,7 @@ namespace Rankings
 
         private void Close_Click(object sender, RoutedEventArgs e)
         {
-            // This asks only when the menu item is used. The Escape key calls Close() directly and
-            // skips this prompt.
-            if (_Document.Modify)
-            {
-                var ret = MsgBox.Show(this, Properties.Resources.MSG_CLOSE_WITHOUT_SAVE,
-                                        Properties.Resources.TITLE, MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
-                if(MessageBoxResult.No == ret) {
-                    return;
-                }
-            }
+            // The Closing handler asks about unsaved changes.
             Close();
         }
 
@@ -416,6 +418,10 @@ namespace Rankings
 
         private void LoadFile(string file)
         {
+            // A file sent by another instance while an update runs is ignored, like a drop.
+            if(_threadhold) {
+                return;
+            }
             // The check for unsaved changes comes before the dialog, so declining leaves the
             // current document untouched.
             if (_Document.Modify)
@@ -613,7 +619,7 @@ namespace Rankings
             url = string.Empty;
             const string VCCOM = "http://www.vector.co.jp/";
             const string VCCOMs = "https://www.vector.co.jp/";
-            char[] TrimChars = { ',', '\n' };
+            char[] TrimChars = { ',', '\r', '\n' };
             var index = data.IndexOf(VCCOM);
             if (0 <= index)
             {
@@ -790,9 +796,12 @@ namespace Rankings
                     Dispatcher.Invoke(func, true);
                     continue;
                 }
-                // The same result object is passed into each call and reassigned from it.
+                // The same result object is passed into each call and reassigned from it. A failed
+                // fetch leaves the item as it was.
                 org = await rank.Analyze(item.URL, org, VectorRank.RankType.NONE);
-                _Document.UpdateItem(item, org);
+                if (org.Result) {
+                    _Document.UpdateItem(item, org);
+                }
                 Dispatcher.Invoke(func, true);
             }
             // This final call clears the busy flag even after a cancel.
@@ -804,8 +813,10 @@ namespace Rankings
         {
             if(up) {
                 // Each processed item drops the first selected entry, so the selection shrinks to
-                // show what is still pending.
-                listView.SelectedItems.RemoveAt(0);
+                // show what is still pending. The user may have cleared it meanwhile.
+                if (0 < listView.SelectedItems.Count) {
+                    listView.SelectedItems.RemoveAt(0);
+                }
                 listView.Items.Refresh();
             } else {
                 listView.SelectedIndex = -1;

@@ -21,7 +21,7 @@ namespace Rankings
                     // gap drops every later file.
                     for (int i = 1; i <= 10; i++)
                     {
-                        string strVal = (string)rKey.GetValue(string.Format("{0}{1}", "File", i), "");
+                        string strVal = (string)rKey?.GetValue(string.Format("{0}{1}", "File", i), "");
                         if (string.IsNullOrEmpty(strVal)) break;
                         vMRUList.Add(strVal);
                     }
@@ -31,8 +31,8 @@ namespace Rankings
                     Document = (string)rKey.GetValue("Document");
                     byte[] val_d = (byte[])rKey.GetValue("RankDlg", null);
                     // Only a 16-byte value, four 32-bit integers x, y, cx, cy, becomes a
-                    // placement; any other length leaves it empty.
-                    if (16 == val_d.Length)
+                    // placement; any other length, or no value, leaves it empty.
+                    if (16 == val_d?.Length)
                     {
                         int x = BitConverter.ToInt32(val_d, 0);
                         int y = BitConverter.ToInt32(val_d, 4);
