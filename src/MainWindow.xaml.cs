@@ -319,8 +319,7 @@ namespace Rankings
 
         private void Minimum_Click(object sender, RoutedEventArgs e)
         {
-            // 0xF020 is SC_MINIMIZE.
-            Win32API.SendMessage(Handle, Win32API.WM_SYSCOMMAND, (IntPtr)0xF020, IntPtr.Zero);
+            Win32API.SendMessage(Handle, Win32API.WM_SYSCOMMAND, (IntPtr)Win32API.SC_MINIMIZE, IntPtr.Zero);
         }
 
         private void OpenFile_Click(object sender, RoutedEventArgs e)
