@@ -207,10 +207,10 @@ namespace Rankings
                     item.Mark = br.ReadUInt32();
                     if (RANKING_DOCUMENT_KEY_V2 == rdk)
                     {
-                        // Key V2 files stored marks 10 to 12; these are mapped to 1 to 3.
-                        if (10 == item.Mark) item.Mark = 1;
-                        if (11 == item.Mark) item.Mark = 2;
-                        if (12 == item.Mark) item.Mark = 3;
+                        // Key V2 files stored marks 10 to 12; these are mapped to UP, DOWN and NEW.
+                        if (10 == item.Mark) item.Mark = (uint)RANK.UP;
+                        if (11 == item.Mark) item.Mark = (uint)RANK.DOWN;
+                        if (12 == item.Mark) item.Mark = (uint)RANK.NEW;
                     }
                     if (RANKING_DOCUMENT_KEY_V3 < rdk)
                         item.Date = br.ReadString();
@@ -253,15 +253,15 @@ namespace Rankings
             {
                 // Rank 1 always shows as NEW, even when it is unchanged; otherwise a lower number
                 // means UP.
-                item.Mark = (uint)(1 == data.Rank ? (int)RANK.NEW :
-                    item.No > data.Rank ? (int)RANK.UP :
-                    item.No < data.Rank ? (int)RANK.DOWN : (int)RANK.NONE);
+                item.Mark = (uint)(1 == data.Rank ? RANK.NEW :
+                    item.No > data.Rank ? RANK.UP :
+                    item.No < data.Rank ? RANK.DOWN : RANK.NONE);
                 item.No = data.Rank;
                 item.Max = data.Max;
                 Modify = true;
             }
             else
-                item.Mark = (uint)(1 == data.Rank ? (int)RANK.NEW : (int)RANK.NONE);
+                item.Mark = (uint)(1 == data.Rank ? RANK.NEW : RANK.NONE);
 
             item.Name = data.rData.Name;
             item.Date = data.rData.Date;

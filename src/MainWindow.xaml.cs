@@ -736,11 +736,11 @@ namespace Rankings
                 MsgBox.Show(this, Properties.Resources.MSG_DNOTOPEN_WEBPAGE, Properties.Resources.TITLE, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
             }
-            // Mark is 3 only when the title is ranked first.
+            // Mark is NEW only when the title is ranked first.
             var item = new RankItem() {
                 No = data.Rank,
                 Max = data.Max,
-                Mark = (uint)((1 == data.Rank) ? 3 : 0),
+                Mark = (uint)((1 == data.Rank) ? Document.RANK.NEW : Document.RANK.NONE),
                 Name = data.rData.Name,
                 Date = data.rData.Date,
                 Ver = data.rData.Ver,
