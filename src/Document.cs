@@ -116,10 +116,8 @@ namespace Rankings
         /// </summary>
         bool Save(BinaryWriter bw)
         {
-            uint rdk = RANKING_DOCUMENT_KEY;
-            bw.Write(rdk);
-            int size = RankList.Count();
-            bw.Write(size);
+            bw.Write(RANKING_DOCUMENT_KEY);
+            bw.Write(RankList.Count);
             foreach (var item in RankList)
             {
                 bw.Write(item.No);

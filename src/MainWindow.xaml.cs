@@ -189,7 +189,7 @@ namespace Rankings
             var file = data[0];
             var ext = System.IO.Path.GetExtension(file).ToLower();
             // URLファイル
-            if (".url" == ext.ToLower())
+            if (".url" == ext)
             {
                 // The link inside the shortcut is added as it is. CheckURLData is not applied to
                 // it here.
@@ -353,8 +353,7 @@ namespace Rankings
             // The popup opens with its top-left at the target's origin, instead of at WPF's
             // default placement.
             var placement = new CustomPopupPlacement(new Point(0, 0), PopupPrimaryAxis.Vertical);
-            CustomPopupPlacement[] ttplaces = { placement };
-            return ttplaces;
+            return new[] { placement };
         }
 
         private void ShowContextMenu()
@@ -622,15 +621,13 @@ namespace Rankings
             var index = data.IndexOf(VCCOM);
             if (0 <= index)
             {
-                var host = data.Substring(index).TrimEnd(TrimChars);
-                url = host;
+                url = data.Substring(index).TrimEnd(TrimChars);
                 return true;
             }
             index = data.IndexOf(VCCOMs);
             if (0 <= index)
             {
-                var host = data.Substring(index).TrimEnd(TrimChars);
-                url = host;
+                url = data.Substring(index).TrimEnd(TrimChars);
                 return true;
             }
             return false;

@@ -10,10 +10,9 @@ namespace Rankings
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            IMAGE_ val_nm = (IMAGE_)value;
             // The enum's numeric value is the index into App._vMark, so the order SAME, UP, DOWN,
             // TOP must match that array.
-            return App._vMark[(int)val_nm];
+            return App._vMark[(int)(IMAGE_)value];
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {

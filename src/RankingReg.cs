@@ -21,7 +21,7 @@ namespace Rankings
                     // gap drops every later file.
                     for (int i = 1; i <= 10; i++)
                     {
-                        string strVal = (string)rKey?.GetValue(string.Format("{0}{1}", "File", i), "");
+                        string strVal = (string)rKey?.GetValue("File" + i, "");
                         if (string.IsNullOrEmpty(strVal)) break;
                         vMRUList.Add(strVal);
                     }
