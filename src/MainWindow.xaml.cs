@@ -40,7 +40,7 @@ namespace Rankings
         private GridViewColumnHeader _CurSortCol;
         private SortAdorner _CurAdorner;
         private SortType _CurSortType = SortType.Orignal;
-        private System.Threading.CancellationTokenSource _cancelLTS;
+        private System.Threading.CancellationTokenSource _cancelSource;
 
         public MainWindow()
         {
@@ -90,7 +90,7 @@ namespace Rankings
                 // before settings are written. An Analyze call already in flight is not waited
                 // for.
                 if(_threadhold) {
-                    _cancelLTS.Cancel();
+                    _cancelSource.Cancel();
                     System.Threading.Thread.Sleep(10);
                 }
                 // Window position and current file name are copied into settings first, because
@@ -273,7 +273,7 @@ namespace Rankings
             case System.Windows.Input.Key.S:
                 // S stops a running update. The worker sees the token only between items.
                 if(_threadhold) {
-                    _cancelLTS.Cancel();
+                    _cancelSource.Cancel();
                     System.Threading.Thread.Sleep(10);
                 }
                 e.Handled = true;
@@ -763,40 +763,40 @@ namespace Rankings
             var list = new List<object>();
             // The selection is copied, because the worker removes items from SelectedItems as it
             // goes.
-            foreach (var index in listView.SelectedItems) {
-                list.Add(index);
+            foreach (var item in listView.SelectedItems) {
+                list.Add(item);
             }
             try {
                 // The flag is set before the task starts, so every handler that changes the
                 // document sees the update as running.
                 _threadhold = true;
-                _cancelLTS = new System.Threading.CancellationTokenSource();
-                System.Threading.Tasks.Task.Run(() => UpdateRank(list, _cancelLTS.Token));
+                _cancelSource = new System.Threading.CancellationTokenSource();
+                System.Threading.Tasks.Task.Run(() => UpdateRank(list, _cancelSource.Token));
             } catch (Exception){
             }
         }
 
-        public async System.Threading.Tasks.Task UpdateRank(List<object> list, System.Threading.CancellationToken clt)
+        public async System.Threading.Tasks.Task UpdateRank(List<object> list, System.Threading.CancellationToken token)
         {
             var rank = new VectorRank();
-            var org = new VectorRank.SoftRanking();
+            var data = new VectorRank.SoftRanking();
             var func = new System.Action<bool>(UpdateItem);
-            foreach (var index in list)
+            foreach (var selected in list)
             {
-                if(clt.IsCancellationRequested) {
+                if(token.IsCancellationRequested) {
                     break;
                 }
                 // Items already checked today are skipped without another lookup, but they are
                 // still removed from the selection so the progress stays in step.
-                if (!(index is RankItem item) || item.DTM.Date == DateTime.Today) {
+                if (!(selected is RankItem item) || item.DTM.Date == DateTime.Today) {
                     Dispatcher.Invoke(func, true);
                     continue;
                 }
                 // The same result object is passed into each call and reassigned from it. A failed
                 // fetch leaves the item as it was.
-                org = await rank.Analyze(item.URL, org, VectorRank.RankType.NONE);
-                if (org.Result) {
-                    _Document.UpdateItem(item, org);
+                data = await rank.Analyze(item.URL, data, VectorRank.RankType.NONE);
+                if (data.Result) {
+                    _Document.UpdateItem(item, data);
                 }
                 Dispatcher.Invoke(func, true);
             }
@@ -818,7 +818,7 @@ namespace Rankings
                 listView.SelectedIndex = -1;
                 // The token source is disposed here on the UI thread, after the worker's last use
                 // of it.
-                _cancelLTS.Dispose();
+                _cancelSource.Dispose();
                 _threadhold = false;
                 UpdateTitle();
             }
